@@ -1,0 +1,35 @@
+using System;
+using System.Windows.Forms;
+
+namespace CellularDataSetup {
+	public partial class FormIMEI : Form {
+		/// <summary>
+		/// Must be set before the form is shown, because Load dereferences it.
+		/// </summary>
+		public AwcPhoneExt awc = null;
+
+		public FormIMEI() {
+			InitializeComponent();
+		}
+
+		private void FormIMEI_Load(object sender, EventArgs e) {
+			AwcPhoneExt.RILEQUIPMENTINFOW info = new AwcPhoneExt.RILEQUIPMENTINFOW();
+			// On failure the designer text "<not available>" stays visible.
+			if (awc.GetEquipmentInfo(ref info)) {
+				label_IMEI.Text = "IMEI: " + info.szSerialNumber;
+			}
+		}
+
+		private void menuItemCancel_Click(object sender, EventArgs e) {
+			DialogResult = DialogResult.Cancel;
+			Close();
+		}
+
+		private void menuItemHelp_Click(object sender, EventArgs e) {
+			FormHelp form = new FormHelp();
+			form.Bookmark = "#PhoneInfo";
+			form.ShowDialog();
+		}
+
+	}
+}
