@@ -107,7 +107,7 @@ namespace CellularDataSetup {
         /// provider-and-location pair.
         /// </summary>
         public static void ImportServiceProviders() {
-            string apppath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+            string apppath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             CarrierFileParser parser = new CarrierFileParser(apppath + "\\ServiceProviders.xml");
             List<Carrier> carriers = parser.Parse();
             // The location sort sets the order in which plans and connections are added within
@@ -190,7 +190,7 @@ namespace CellularDataSetup {
         public static void LoadServiceProviders() {
             XmlSerializer SerializerObj = new XmlSerializer(typeof(ServiceProvidersFile));
             // Load the service providers file
-            string apppath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+            string apppath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 			// This reads ServiceProviders2.xml, the file saved by SaveServiceProviders, not the
 			// import source ServiceProviders.xml.
 			TextReader Reader = new StreamReader(apppath + "\\ServiceProviders2.xml");
@@ -201,12 +201,12 @@ namespace CellularDataSetup {
         }
 
         public static void SaveServiceProviders() {
-            string fname = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\ServiceProviders2.xml";
+            string fname = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\ServiceProviders2.xml";
             // The existing file is renamed to the first unused backup number rather than
             // overwritten. For example, if .1 and .2 already exist, it becomes
             // ServiceProviders2.3.xml.
             if (File.Exists(fname)) {
-                string fname2 = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\ServiceProviders2.";
+                string fname2 = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\ServiceProviders2.";
                 int n = 1;
                 for(; File.Exists(fname2 + n.ToString() + ".xml"); n++) {}
                 File.Move(fname, fname2 + n.ToString() + ".xml");

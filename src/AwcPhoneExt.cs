@@ -7,7 +7,7 @@ using System.Windows.Forms;
 namespace CellularDataSetup {
 
 	// define a wrapper for the AwcPhoneExt unmanaged dll
-	public class AwcPhoneExt {
+	public class CalvenexPhoneExt {
 
 		/// <summary>
 		/// Every DllImport in this class loads this DLL, so the native library must be deployable
@@ -76,7 +76,7 @@ namespace CellularDataSetup {
 		};
 
 		public enum MODEMTYPE : int {
-			UNKNOWN = 0,
+			NONE = 0,
 			HC25 = 1,
 			HC28 = 2,
 			EU3 = 3,
@@ -130,7 +130,7 @@ namespace CellularDataSetup {
 		private IntPtr handle = IntPtr.Zero;
 
 		// define constructor/destructor
-		public AwcPhoneExt() {
+		public CalvenexPhoneExt() {
 
 			handle = AwcPhoneExtInit();
 			if (handle == IntPtr.Zero) {
@@ -142,7 +142,7 @@ namespace CellularDataSetup {
 		/// The native context is released only here, so it stays open until the garbage collector
 		/// finalizes this object.
 		/// </summary>
-		~AwcPhoneExt() {
+		~CalvenexPhoneExt() {
 			if (handle != IntPtr.Zero) 
 				AwcPhoneExtDeinit(handle);
 		}
@@ -218,10 +218,10 @@ namespace CellularDataSetup {
 		static extern FREQUENCY_BANDS GetCurrentBands();
 
 		[DllImport(AwcPhoneExtName)]
-		static extern bool Set2G3GSetting(AwcPhoneExt.GSM_2G3G_MODE mode);
+		static extern bool Set2G3GSetting(CalvenexPhoneExt.GSM_2G3G_MODE mode);
 
 		[DllImport(AwcPhoneExtName)]
-		static extern AwcPhoneExt.GSM_2G3G_MODE Get2G3GSetting();
+		static extern CalvenexPhoneExt.GSM_2G3G_MODE Get2G3GSetting();
 
 		public  MODEMTYPE GetModemType() {
 			return GetModemType_I();
@@ -260,7 +260,7 @@ namespace CellularDataSetup {
 			retval = SetGlobalMode(GlobalMode);
 
 			// invoke event on parent thread
-			Owner.Invoke(Callback, new Object[]{retval});
+			Owner.Invoke(Callback, new Object[]{retval, EventArgs.Empty});
 
 		}
 
@@ -293,7 +293,7 @@ namespace CellularDataSetup {
 			retval = ActivateVerizonPhone();
 
 			// Marshals the activation result back to the owner form's thread.
-			ActivateOwner.Invoke(ActivateCallback, new Object[]{retval});
+			ActivateOwner.Invoke(ActivateCallback, new Object[]{retval, EventArgs.Empty});
 
 		}
 
@@ -406,5 +406,5 @@ namespace CellularDataSetup {
 		}
 
 
-	} // end AwcPhoneExt
+	} // end CalvenexPhoneExt
 } // end CellularDataSetup

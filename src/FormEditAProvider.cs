@@ -10,7 +10,7 @@ namespace CellularDataSetup
 	public class FormEditAProvider : System.Windows.Forms.Form
 	{
 		private const ServiceProvider.ActivationType AT_None = ServiceProvider.ActivationType.None; 
-		private const ServiceProvider.ActivationType AT_Dalradex = ServiceProvider.ActivationType.Dalradex; 
+		private const ServiceProvider.ActivationType AT_Dalradex = ServiceProvider.ActivationType.Verizon; 
 
 		private System.ComponentModel.IContainer components;
 

@@ -40,9 +40,9 @@ namespace CellularDataSetup
 
         private void FormHelp_Load(object sender, EventArgs e)
         {
-            // CodeBase gives the assembly location; its backslashes become forward slashes so the
+            // Location gives the assembly path; its backslashes become forward slashes so the
             // folder can form a file URL.
-            String url = "file://" + Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).Replace("\\", "/") + "/CellStartHelp.htm";
+            String url = "file://" + Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location).Replace("\\", "/") + "/CellStartHelp.htm";
 
             // Bookmark is appended directly after the file name, so a page fragment must carry its
             // own leading '#'. Null opens the top of the page.

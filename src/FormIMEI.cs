@@ -6,16 +6,16 @@ namespace CellularDataSetup {
 		/// <summary>
 		/// Must be set before the form is shown, because Load dereferences it.
 		/// </summary>
-		public AwcPhoneExt awc = null;
+		public CalvenexPhoneExt calvenex = null;
 
 		public FormIMEI() {
 			InitializeComponent();
 		}
 
 		private void FormIMEI_Load(object sender, EventArgs e) {
-			AwcPhoneExt.RILEQUIPMENTINFOW info = new AwcPhoneExt.RILEQUIPMENTINFOW();
+			CalvenexPhoneExt.RILEQUIPMENTINFOW info = new CalvenexPhoneExt.RILEQUIPMENTINFOW();
 			// On failure the designer text "<not available>" stays visible.
-			if (awc.GetEquipmentInfo(ref info)) {
+			if (calvenex.GetEquipmentInfo(ref info)) {
 				label_IMEI.Text = "IMEI: " + info.szSerialNumber;
 			}
 		}

@@ -6,8 +6,6 @@ using System.Diagnostics;
 using ConfigurationManager = Microsoft.WindowsMobile.Configuration.ConfigurationManager;
 using Microsoft.WindowsMobile.Configuration;
 using CellularDataSetup.Properties;
-using AwcPhoneExt;
-using project;
 
 namespace CellularDataSetup
 {
@@ -27,7 +25,7 @@ namespace CellularDataSetup
         private System.Windows.Forms.Timer splashTimer;
         private System.Windows.Forms.MenuItem miExistRefresh;
         private System.Windows.Forms.MenuItem miExistDefault;
-        private System.Windows.Forms.IContainer components;
+        private System.ComponentModel.IContainer components;
 
         public AppConfig theAppConfig = null;
         private MenuItem miActionExist;
@@ -163,7 +161,7 @@ namespace CellularDataSetup
             parentNodeList.Add(node);
 
             TreeNode childNode;
-            if (connection.Type == ConnectionType.CDPD_DATA_STANDALONE)
+            if (connection.Type == ConnectionSetup.ConnectionType.PPP)
             {
                 childNode = new TreeNode("Phone #: " + connection.Phone);
             }
@@ -256,7 +254,7 @@ namespace CellularDataSetup
                 
                 // The global mode is taken from the first plan only, so a provider with no plans
                 // would fail here.
-                if (HideCDMAProv && sp.Plans[0].GlobalMode != GLOBALMODE.GSM)
+                if (HideCDMAProv && sp.Plans[0].GlobalMode != CalvenexPhoneExt.GLOBALMODE.GSM)
                     continue;
                 
                 TreeNode spNode = new TreeNode(sp.Name);

@@ -248,7 +248,7 @@ namespace CellularDataSetup
                         //
                         // Show activation screen
                         //
-                        if (theSelectProv.NewProv.Activation != ServiceProvider.ACTIVATION.NONE)
+                        if (theSelectProv.NewProv.Activation != ServiceProvider.ActivationType.None)
                         {
                             FormActivate theActDlg = new FormActivate();
                             theActDlg.calvenex = calvenex;
