@@ -250,7 +250,7 @@ namespace CellularDataSetup
 			}
 			// Re-sorting after a rename or add keeps the list ordered by name.
 			if (this.dirtydata) AppData.theServiceProvidersFile.ServiceProvidersList.Sort(new ServiceProviderNameComparer());
-			if(!this.dirtydata && !this.dirtyPlans) this.DialogResult = DialogResult.Cancel;
+			this.DialogResult = (this.dirtydata || this.dirtyPlans) ? DialogResult.OK : DialogResult.Cancel;
 		}
 
 		private void menuItemNew_Click(object sender, System.EventArgs e)

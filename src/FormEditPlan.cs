@@ -395,10 +395,7 @@ namespace CellularDataSetup
 
             // A Cancel result tells the caller there is nothing to save. Connection changes alone
             // still count as a change.
-            if (!this.dirtydata && !this.dirtyConnection)
-            {
-                base.DialogResult = DialogResult.Cancel;
-            }
+            base.DialogResult = (this.dirtydata || this.dirtyConnection) ? DialogResult.OK : DialogResult.Cancel;
         }
 
     }

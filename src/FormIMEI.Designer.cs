@@ -66,6 +66,7 @@ namespace CellularDataSetup {
 			this.Name = "FormIMEI";
 			this.Text = "Phone Info";
 			this.Load += new System.EventHandler(this.FormIMEI_Load);
+			this.Closing += new System.ComponentModel.CancelEventHandler(this.FormIMEI_Closing);
 			this.ResumeLayout(false);
 		}
 	}

@@ -20,6 +20,11 @@ namespace CellularDataSetup {
 			}
 		}
 
+		// Closing the window confirms, as the handheld's ok did.
+		private void FormIMEI_Closing(object sender, System.ComponentModel.CancelEventArgs e) {
+			if (DialogResult == DialogResult.None) DialogResult = DialogResult.OK;
+		}
+
 		private void menuItemCancel_Click(object sender, EventArgs e) {
 			DialogResult = DialogResult.Cancel;
 			Close();

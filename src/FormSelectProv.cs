@@ -123,6 +123,7 @@ namespace CellularDataSetup
 			this.Name = "FormSelectProv";
 			this.Text = "Select Provider";
 			this.Load += new System.EventHandler(this.FormSelectProv_Load);
+			this.Closing += new System.ComponentModel.CancelEventHandler(this.FormSelectProv_Closing);
 			this.ResumeLayout(false);
 		}
 		#endregion
@@ -183,6 +184,12 @@ namespace CellularDataSetup
 		private void comboBoxPlan_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			this.NewPlan = (ServicePlan) this.comboBoxPlan.SelectedItem;
+		}
+
+		// Closing the window confirms the selection, as the handheld's ok did.
+		private void FormSelectProv_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+		{
+			if(this.DialogResult == DialogResult.None) this.DialogResult = DialogResult.OK;
 		}
 
 		private void menuItem1_Click(object sender, System.EventArgs e)

@@ -1,0 +1,42 @@
+using System.Windows.Forms;
+using CellularDataSetup;
+using Xunit;
+
+namespace CellularDataSetup.Tests {
+	public class DialogTests {
+		[Fact]
+		public void SelectProviderConfirmsWhenClosedAndCancelsFromItsMenu() {
+			TestData.Reset();
+			ServiceProvider acme = AppData.FindServiceProvider("Acme Mobile");
+			FormSelectProv form = new FormSelectProv();
+			form.CurProv = acme;
+			form.CurPlan = acme.Plans[1];
+			TestData.WhenShown<FormSelectProv>(f => f.Close());
+			Assert.Equal(DialogResult.OK, form.ShowDialog());
+			Assert.Same(acme, form.NewProv);
+			Assert.Same(acme.Plans[1], form.NewPlan);
+
+			form = new FormSelectProv();
+			TestData.WhenShown<FormSelectProv>(f => f.Menu.MenuItems[0].PerformClick());
+			Assert.Equal(DialogResult.Cancel, form.ShowDialog());
+		}
+
+		[Fact]
+		public void EditPlanGivesOkWhenRenamedAndCancelWhenUnchanged() {
+			TestData.Reset();
+			ServiceProvider acme = AppData.FindServiceProvider("Acme Mobile");
+			FormEditPlan form = new FormEditPlan();
+			form.theProvider = acme;
+			form.thePlan = acme.Plans[0];
+			TestData.WhenShown<FormEditPlan>(f => { f.Controls.Find("textBoxName", true)[0].Text = "Zed"; f.Close(); });
+			Assert.Equal(DialogResult.OK, form.ShowDialog());
+			Assert.Equal(new[] { "Acme Mobile-West", "Zed" }, acme.Plans.ConvertAll(p => p.Name));
+
+			form = new FormEditPlan();
+			form.theProvider = acme;
+			form.thePlan = acme.Plans[0];
+			TestData.WhenShown<FormEditPlan>(f => f.Close());
+			Assert.Equal(DialogResult.Cancel, form.ShowDialog());
+		}
+	}
+}
