@@ -34,6 +34,36 @@ namespace CellularDataSetup.Tests {
 			Assert.Equal("#777", dial.Phone);
 		}
 
+		[Fact]
+		public void SavedProviderEditIsReadBackAndTheEarlierFileKept() {
+			TestData.Reset();
+			AppData.FindServiceProvider("Verizon").Name = "Zed";
+			AppData.SaveServiceProviders();
+			AppData.LoadServiceProviders();
+			Assert.Equal("Zed", AppData.theServiceProvidersFile.ServiceProvidersList[1].Name);
+			Assert.Contains("<Name>Verizon</Name>", File.ReadAllText(Path.Combine(TestData.AppDir, "ServiceProviders2.1.xml")));
+		}
+
+		[Fact]
+		public void ConfigRoundTripsAndKeepsConnectionsSortedWithoutDuplicates() {
+			TestData.Reset();
+			AppConfig config = AppData.CurrentConfig;
+			config.Provider = "Acme Mobile";
+			config.Plan = "Acme Mobile-East";
+			Assert.True(config.AddConnection("b"));
+			Assert.True(config.AddConnection("a"));
+			Assert.False(config.AddConnection("b"));
+			config.DefaultConnection = "b";
+			config.SetupComplete = config.SkipDisclaimer = true;
+			AppData.SaveAppConfig();
+			AppData.CurrentConfig = null;
+			AppData.LoadAppConfig();
+			config = AppData.CurrentConfig;
+			Assert.Equal(new[] { "Acme Mobile", "Acme Mobile-East", "b" }, new[] { config.Provider, config.Plan, config.DefaultConnection });
+			Assert.Equal(new[] { "a", "b" }, config.Connections);
+			Assert.True(config.SetupComplete && config.SkipDisclaimer && !config.AutoPickConnection);
+		}
+
 		[Theory]
 		[InlineData("<serviceproviders><location name='A'><provider name='B'><plan name='C' apn='a/b' /></provider></location></serviceproviders>")]
 		[InlineData("<serviceproviders><location><provider name='B'><plan name='C' /></provider></location></serviceproviders>")]

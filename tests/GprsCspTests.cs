@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using CellularDataSetup;
 using Xunit;
 
@@ -35,6 +36,21 @@ namespace CellularDataSetup.Tests {
 			GprsCsp.RemoveConnection(web);
 			Assert.Equal("Verizon-Dial-East", AppData.CurrentConfig.DefaultConnection);
 			Assert.Equal(new Dictionary<string, bool> { { "Verizon-Dial-East", true } }, Enabled());
+		}
+
+		[Fact]
+		public void RestoreAfterColdBootWritesTheSavedConnectionsBack() {
+			TestData.Reset();
+			GprsCsp.AddConnection(TestData.Connection("Acme Mobile-Web-East"));
+			GprsCsp.AddConnection(TestData.Connection("Verizon-Dial-East"));
+			File.Delete(Path.Combine(TestData.AppDir, "ConfigManagerStore.xml"));
+			GprsCsp.UpdateConfigManager();
+			Assert.Equal(new Dictionary<string, bool> { { "Acme Mobile-Web-East", false }, { "Verizon-Dial-East", true } }, Enabled());
+
+			File.Delete(Path.Combine(TestData.AppDir, "ConfigManagerStore.xml"));
+			AppData.CurrentConfig.AutoPickConnection = true;
+			GprsCsp.UpdateConfigManager();
+			Assert.Equal(new Dictionary<string, bool> { { "Acme Mobile-Web-East", true }, { "Verizon-Dial-East", true } }, Enabled());
 		}
 	}
 }

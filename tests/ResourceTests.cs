@@ -1,3 +1,4 @@
+using System.IO;
 using System.Windows.Forms;
 using CellularDataSetup;
 using CellularDataSetup.Properties;
@@ -15,10 +16,20 @@ namespace CellularDataSetup.Tests {
 				main.ShowDialog();
 				Assert.Equal("Network Connections", main.Text);
 			}
+			AppData.theServiceProvidersFile.Version = "7.7";
 			using (AboutForm about = new AboutForm()) {
 				TestData.WhenShown<AboutForm>(f => f.Close());
 				about.ShowDialog();
 				Assert.Equal("About", about.Text);
+				Assert.Equal("7.7", TestData.Find<Label>(about, "lblXmlFileVersion").Text);
+			}
+		}
+
+		[Fact]
+		public void HelpPageBesideTheExeHoldsEveryBookmark() {
+			string page = File.ReadAllText(Path.Combine(TestData.AppDir, "CellStartHelp.htm"));
+			foreach (string mark in new[] { "SelectProvider", "PhoneInfo", "NetworkConnections", "EditProviders", "EditAProvider", "EditPlan", "EditConnection", "ConfigBands" }) {
+				Assert.Contains("name=\"" + mark + "\"", page);
 			}
 		}
 

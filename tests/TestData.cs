@@ -44,7 +44,7 @@ namespace CellularDataSetup.Tests {
 		}
 
 		/// <summary>Runs act on the first open form of type T once it is shown.</summary>
-		public static void WhenShown<T>(Action<T> act) where T : Form {
+		public static Timer WhenShown<T>(Action<T> act) where T : Form {
 			Timer timer = new Timer();
 			timer.Interval = 200;
 			timer.Tick += delegate {
@@ -57,6 +57,24 @@ namespace CellularDataSetup.Tests {
 				}
 			};
 			timer.Start();
+			return timer;
+		}
+
+		/// <summary>Closes every message box that opens while the returned timer runs.</summary>
+		public static Timer CloseMessageBoxes() {
+			Timer timer = new Timer();
+			timer.Interval = 200;
+			timer.Tick += delegate {
+				foreach (Form f in Application.OpenForms) {
+					if (f.GetType().Assembly == typeof(Form).Assembly && f.Visible) { f.Close(); return; }
+				}
+			};
+			timer.Start();
+			return timer;
+		}
+
+		public static T Find<T>(Form form, string name) where T : Control {
+			return (T)form.Controls.Find(name, true)[0];
 		}
 	}
 }
