@@ -132,6 +132,12 @@ namespace CellularDataSetup
         private System.Windows.Forms.Label labelProvider;
         private System.Windows.Forms.MenuItem menuItemConnections;
 
+        // Mono goes on creating the main form after Load has closed it; a closed form is left alone.
+        protected override void OnCreateControl()
+        {
+            if (IsHandleCreated) base.OnCreateControl();
+        }
+
         #region Public Members
         public ProviderForm()
         {
