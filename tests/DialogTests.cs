@@ -22,6 +22,20 @@ namespace CellularDataSetup.Tests {
 		}
 
 		[Fact]
+		public void ApplyingConfigSetsThePlansModeOnTheModem() {
+			TestData.Reset();
+			ServiceProvider verizon = AppData.FindServiceProvider("Verizon");
+			FormApplyingConfig form = new FormApplyingConfig();
+			form.calvenex = new CalvenexPhoneExt();
+			form.calvenex.SetGlobalMode(CalvenexPhoneExt.GLOBALMODE.GSM);
+			form.Provider = verizon;
+			form.Plan = verizon.Plans[0];
+			Assert.Equal(DialogResult.OK, form.ShowDialog());
+			Assert.Equal(CalvenexPhoneExt.GLOBALMODE.CDMA, form.calvenex.GetGlobalMode());
+			form.calvenex.SetGlobalMode(CalvenexPhoneExt.GLOBALMODE.GSM);
+		}
+
+		[Fact]
 		public void EditPlanGivesOkWhenRenamedAndCancelWhenUnchanged() {
 			TestData.Reset();
 			ServiceProvider acme = AppData.FindServiceProvider("Acme Mobile");
