@@ -5,7 +5,7 @@ using Xunit;
 
 namespace CellularDataSetup.Tests {
 	public class GprsCspTests {
-		static Dictionary<string, bool> Enabled() {
+		internal static Dictionary<string, bool> Enabled() {
 			GprsCsp.UpdateCMConnectionList();
 			Dictionary<string, bool> d = new Dictionary<string, bool>();
 			foreach (GprsCsp.CMConnectionItem item in GprsCsp.CMConnections) d[item.Name] = item.Enabled;

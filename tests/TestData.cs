@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using CellularDataSetup;
 using Xunit;
@@ -43,10 +45,10 @@ namespace CellularDataSetup.Tests {
 			return AppData.FindConnectionSetupByName(name);
 		}
 
-		/// <summary>Runs act on the first open form of type T once it is shown.</summary>
-		public static Timer WhenShown<T>(Action<T> act) where T : Form {
+		/// <summary>Runs act on the first open form of type T that is shown after the given milliseconds.</summary>
+		public static Timer WhenShown<T>(Action<T> act, int after = 200) where T : Form {
 			Timer timer = new Timer();
-			timer.Interval = 200;
+			timer.Interval = after;
 			timer.Tick += delegate {
 				foreach (Form f in Application.OpenForms) {
 					if (f is T && f.Visible) {
@@ -60,13 +62,24 @@ namespace CellularDataSetup.Tests {
 			return timer;
 		}
 
-		/// <summary>Closes every message box that opens while the returned timer runs.</summary>
-		public static Timer CloseMessageBoxes() {
+		/// <summary>
+		/// Closes every message box that opens while the returned timer runs, by its button named
+		/// answer where it has one, and adds the message's text to shown.
+		/// </summary>
+		public static Timer CloseMessageBoxes(string answer = null, List<string> shown = null) {
 			Timer timer = new Timer();
 			timer.Interval = 200;
 			timer.Tick += delegate {
 				foreach (Form f in Application.OpenForms) {
-					if (f.GetType().Assembly == typeof(Form).Assembly && f.Visible) { f.Close(); return; }
+					if (f.GetType().Assembly == typeof(Form).Assembly && f.Visible) {
+						// Mono's message box keeps its text in this field.
+						if (shown != null) shown.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f));
+						foreach (Control c in f.Controls) {
+							if (c is Button && c.Text == answer) { ((Button)c).PerformClick(); return; }
+						}
+						f.Close();
+						return;
+					}
 				}
 			};
 			timer.Start();
