@@ -42,7 +42,7 @@ namespace CellularDataSetup.Tests {
 			FormEditPlan form = new FormEditPlan();
 			form.theProvider = acme;
 			form.thePlan = acme.Plans[0];
-			TestData.WhenShown<FormEditPlan>(f => { f.Controls.Find("textBoxName", true)[0].Text = "Zed"; f.Close(); });
+			TestData.WhenShown<FormEditPlan>(f => { TestData.Find<TextBox>(f, "textBoxName").Text = "Zed"; f.Close(); });
 			Assert.Equal(DialogResult.OK, form.ShowDialog());
 			Assert.Equal(new[] { "Acme Mobile-West", "Zed" }, acme.Plans.ConvertAll(p => p.Name));
 
