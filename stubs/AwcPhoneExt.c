@@ -24,8 +24,6 @@ static unsigned int globalMode = MODE_GSM;
 static unsigned int powerState = 1;
 static unsigned int bands = 0;
 
-static unsigned int SupportedBands(void);
-
 void *AwcPhoneExtInit(void) { return &context; }
 
 int AwcPhoneExtDeinit(void *handle) { return handle == &context; }
