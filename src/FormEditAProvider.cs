@@ -218,9 +218,9 @@ namespace CellularDataSetup
 			if(this.textBoxServiceProvName.Text.Length == 0)
 			{
 				DialogResult dr = MessageBox.Show("Provider name may not be empty!", "Error", MessageBoxButtons.RetryCancel, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
-				// Cancel keeps the form open. Retry lets it close, as Cancel unless plans were
+				// Retry keeps the form open. Cancel lets it close, as Cancel unless plans were
 				// changed on an existing provider.
-				if(dr == DialogResult.Cancel) e.Cancel = true;
+				if(dr == DialogResult.Retry) e.Cancel = true;
 				else if(!this.dirtyPlans || this.newProvider) this.DialogResult = DialogResult.Cancel;
 				return;
 			}

@@ -52,5 +52,19 @@ namespace CellularDataSetup.Tests {
 			TestData.WhenShown<FormEditPlan>(f => f.Close());
 			Assert.Equal(DialogResult.Cancel, form.ShowDialog());
 		}
+
+		[Fact]
+		public void EditProviderWithAnEmptyNameStaysOpenOnRetryAndClosesOnCancel() {
+			TestData.Reset();
+			bool stayedOpen = false;
+			TestData.WhenShown<FormEditAProvider>(f => {
+				TestData.Find<TextBox>(f, "textBoxServiceProvName").Text = "";
+				using (TestData.CloseMessageBoxes("Retry")) f.Close();
+				stayedOpen = f.Visible;
+				using (TestData.CloseMessageBoxes("Cancel")) f.Close();
+			});
+			Assert.Equal(DialogResult.Cancel, new FormEditAProvider().ShowDialog());
+			Assert.True(stayedOpen);
+		}
 	}
 }
