@@ -115,7 +115,7 @@ namespace CellularDataSetup {
             carriers.Sort(new LocationComparer());
 
             AppData.theServiceProvidersFile = new ServiceProvidersFile();
-            AppData.theServiceProvidersFile.Version = "1.0.0";
+            AppData.theServiceProvidersFile.Version = parser.GetXmlFileVersion();
             AppData.theServiceProvidersFile.ServiceProvidersList = new List<ServiceProvider>();
             foreach(Carrier c in carriers) {
                 ServiceProvider prov = null;

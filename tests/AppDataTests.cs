@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Windows.Forms;
 using System.Xml;
 using CellularDataSetup;
 using Xunit;
@@ -72,6 +73,16 @@ namespace CellularDataSetup.Tests {
 			string file = Path.GetTempFileName();
 			File.WriteAllText(file, xml);
 			Assert.Throws<XmlException>(() => new CarrierFileParser(file).Parse());
+		}
+
+		[Fact]
+		public void AboutShowsTheImportedCarrierFileVersion() {
+			TestData.Reset();
+			using (AboutForm about = new AboutForm()) {
+				TestData.WhenShown<AboutForm>(f => f.Close());
+				about.ShowDialog();
+				Assert.Equal("2", TestData.Find<Label>(about, "lblXmlFileVersion").Text);
+			}
 		}
 	}
 }
