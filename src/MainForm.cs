@@ -383,7 +383,9 @@ namespace CellularDataSetup
                     GprsCsp.RemoveConnection(connection);
 
                     treeExist.BeginUpdate();
-                    // Only this node is removed; the tree is not rebuilt from the config here.
+                    // The connection's top-level node is removed, also from one of its detail
+                    // lines; the tree is not rebuilt from the config here.
+                    if (node.Parent != null) node = node.Parent;
                     treeExist.Nodes.Remove(node);
                     // If we removed the "Default" connection, then something needs to change:
                     // update the color of the remaining nodes.
@@ -916,9 +918,8 @@ namespace CellularDataSetup
                         {
                             updateDb = true;
                             // Writing to the manager needs a default when auto pick is off, so the
-                            // first saved connection is taken. Connections is known to be
-                            // non-empty here because of the early return at the top.
-                            if (!AppData.CurrentConfig.AutoPickConnection && AppData.CurrentConfig.DefaultConnection == null)
+                            // first saved connection is taken.
+                            if (!AppData.CurrentConfig.AutoPickConnection && AppData.CurrentConfig.DefaultConnection == null && AppData.CurrentConfig.Connections.Count > 0)
                             {
                                 AppData.CurrentConfig.DefaultConnection = AppData.CurrentConfig.Connections[0];
                                 updateConfig = true;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Windows.Forms;
 using CellularDataSetup;
 using Xunit;
@@ -40,6 +41,48 @@ namespace CellularDataSetup.Tests {
 			}
 			Assert.Equal(new[] { "Acme Mobile-Web-East" }, AppData.CurrentConfig.Connections);
 			Assert.True(AppData.CurrentConfig.AutoPickConnection);
+		}
+
+		[Fact]
+		public void DroppingTheOnlySavedConnectionLeavesNoDefaultToTake() {
+			TestData.Reset();
+			GprsCsp.AddConnection(TestData.Connection("Acme Mobile-Web-West"));
+			GprsCsp.AddConnection(TestData.Connection("Acme Mobile-Picture "));
+			GprsCsp.AddConnection(TestData.Connection("Verizon-Dial-East"));
+			GprsCsp.SetAutopickConnection();
+			// The user turned one entry off in the connection settings.
+			GprsCsp.ProcessXml(@"<wap-provisioningdoc><characteristic type=""CM_GPRSEntries""><characteristic type=""Acme Mobile-Web-West""><parm name=""Enabled"" value=""0"" /></characteristic></characteristic></wap-provisioningdoc>");
+			AppData.CurrentConfig.Connections = new List<string> { "Acme Mobile-Web-East" };
+			AppData.CurrentConfig.AutoPickConnection = false;
+			AppData.CurrentConfig.DefaultConnection = "Acme Mobile-Web-East";
+			using (TestData.WhenShown<FormConfigMismatch>(f => {
+				TestData.WhenShown<FormConfigMismatch>(g => g.Menu.MenuItems[0].PerformClick(), 500);
+				TestData.Find<RadioButton>(f, "radioButtonUseCM").Checked = true;
+				f.Menu.MenuItems[0].PerformClick();
+			})) {
+				MainForm.ValidateConnectionList();
+			}
+			Assert.Empty(AppData.CurrentConfig.Connections);
+			Assert.Null(AppData.CurrentConfig.DefaultConnection);
+		}
+
+		[Fact]
+		public void RemoveFromADetailLineTakesTheConnectionsNode() {
+			TestData.Reset();
+			GprsCsp.AddConnection(TestData.Connection("Acme Mobile-Web-East"));
+			int left = -1;
+			using (MainForm main = new MainForm()) {
+				TestData.WhenShown<MainForm>(f => {
+					TreeView tree = TestData.Find<TreeView>(f, "treeExist");
+					tree.SelectedNode = tree.Nodes[0].Nodes[0];
+					using (TestData.CloseMessageBoxes("OK")) tree.ContextMenu.MenuItems[2].PerformClick();
+					left = tree.Nodes.Count;
+					f.Close();
+				});
+				main.ShowDialog();
+			}
+			Assert.Equal(0, left);
+			Assert.Empty(GprsCspTests.Enabled());
 		}
 	}
 }
