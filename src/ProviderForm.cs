@@ -349,9 +349,9 @@ namespace CellularDataSetup
         }
 
         /// <summary>
-        /// Reapplies the saved setup after a cold boot. The saved provider and plan must still be
-        /// found in the provider data, because the plan found here is dereferenced. The
-        /// configuration manager is always updated.
+        /// Reapplies the saved setup after a cold boot. The modem's mode is compared only when the
+        /// saved provider and plan are still found in the provider data. The configuration manager
+        /// is always updated.
         /// </summary>
         private void RestoreConfig()
         {
@@ -368,8 +368,8 @@ namespace CellularDataSetup
             if (modemType == CalvenexPhoneExt.MODEMTYPE.PXS8)
             {
                 ServiceProvider thePro = AppData.FindServiceProvider(AppData.CurrentConfig.Provider);
-                ServicePlan thePlan = AppData.FindServicePlan(thePro, AppData.CurrentConfig.Plan);
-                if (calvenex.GetGlobalMode() != thePlan.GlobalMode)
+                ServicePlan thePlan = AppData.FindServicePlan(AppData.CurrentConfig.Provider, AppData.CurrentConfig.Plan);
+                if (thePlan != null && calvenex.GetGlobalMode() != thePlan.GlobalMode)
                 {
                     FormApplyingConfig theCfgDlg = new FormApplyingConfig();
                     theCfgDlg.calvenex = calvenex;
@@ -501,11 +501,11 @@ namespace CellularDataSetup
         }
 
         /// <summary>
-        /// Opens the connections form without choosing a provider. It expects CurrentConfig to be
-        /// loaded, since SkipDisclaimer is read directly.
+        /// Opens the connections form without choosing a provider.
         /// </summary>
         private void menuItem3_Click(object sender, EventArgs e)
         {
+            if (AppData.CurrentConfig == null) AppData.CurrentConfig = new AppConfig();
             if (!AppData.CurrentConfig.SkipDisclaimer)
             {
                 SplashForm theSplash = new SplashForm();

@@ -105,5 +105,40 @@ namespace CellularDataSetup.Tests {
 			Assert.NotNull(AppData.FindServiceProvider("Zed Mobile"));
 			Assert.True(File.Exists(Path.Combine(TestData.AppDir, "ServiceProviders2.1.xml")));
 		}
+
+		[Fact]
+		public void ConnectionsBeforeAnySetupOpensNetworkConnections() {
+			TestData.Reset();
+			AppData.CurrentConfig = null;
+			bool opened = false;
+			using (TestData.WhenShown<SplashForm>(f => f.Close()))
+			using (TestData.WhenShown<MainForm>(f => { opened = true; f.Close(); }))
+			using (TestData.WhenShown<ProviderForm>(f => { f.Menu.MenuItems[1].MenuItems[2].PerformClick(); f.Close(); })) {
+				Application.Run(new ProviderForm());
+			}
+			Assert.True(opened);
+		}
+
+		[Fact]
+		public void StartupRestoresTheConnectionsWhenTheSavedProviderWasRemoved() {
+			TestData.Reset();
+			GprsCsp.AddConnection(TestData.Connection("Acme Mobile-Web-East"));
+			AppData.CurrentConfig.SetupComplete = true;
+			SaveConfig("Verizon", "Verizon-East");
+			AppData.theServiceProvidersFile.ServiceProvidersList.Remove(AppData.FindServiceProvider("Verizon"));
+			AppData.SaveServiceProviders();
+			File.Delete(Path.Combine(TestData.AppDir, "ConfigManagerStore.xml"));
+			List<string> messages = new List<string>();
+			Program.Startup = true;
+			try {
+				using (TestData.CloseMessageBoxes("Yes", messages)) {
+					Application.Run(new ProviderForm());
+				}
+			} finally {
+				Program.Startup = false;
+			}
+			Assert.Equal("Cellular modem setup restored.", messages[1]);
+			Assert.Equal(new Dictionary<string, bool> { { "Acme Mobile-Web-East", true } }, GprsCspTests.Enabled());
+		}
 	}
 }
