@@ -18,6 +18,20 @@ namespace CellularDataSetup.Tests {
 			AppData.CurrentConfig = null;
 		}
 
+		/// <summary>Runs the program as the launch after a cold boot, answering Yes; returns the messages shown.</summary>
+		static List<string> LaunchAtStartup() {
+			List<string> messages = new List<string>();
+			Program.Startup = true;
+			try {
+				using (TestData.CloseMessageBoxes("Yes", messages)) {
+					Application.Run(new ProviderForm());
+				}
+			} finally {
+				Program.Startup = false;
+			}
+			return messages;
+		}
+
 		[Fact]
 		public void StartShowsTheSavedPlanOrClosesOnAMissingProviderFile() {
 			TestData.Reset();
@@ -44,16 +58,10 @@ namespace CellularDataSetup.Tests {
 			AppData.CurrentConfig.SetupComplete = true;
 			SaveConfig("Acme Mobile", "Acme Mobile-East");
 			File.Delete(Path.Combine(TestData.AppDir, "ConfigManagerStore.xml"));
-			List<string> messages = new List<string>();
+			List<string> messages;
 			bool stayedOpen = false;
-			Program.Startup = true;
-			try {
-				using (TestData.CloseMessageBoxes("Yes", messages))
-				using (TestData.WhenShown<ProviderForm>(f => { stayedOpen = true; f.Close(); }, 10000)) {
-					Application.Run(new ProviderForm());
-				}
-			} finally {
-				Program.Startup = false;
+			using (TestData.WhenShown<ProviderForm>(f => { stayedOpen = true; f.Close(); }, 10000)) {
+				messages = LaunchAtStartup();
 			}
 			Assert.Equal(2, messages.Count);
 			Assert.Contains("restore the previous settings", messages[0]);
@@ -128,15 +136,7 @@ namespace CellularDataSetup.Tests {
 			AppData.theServiceProvidersFile.ServiceProvidersList.Remove(AppData.FindServiceProvider("Verizon"));
 			AppData.SaveServiceProviders();
 			File.Delete(Path.Combine(TestData.AppDir, "ConfigManagerStore.xml"));
-			List<string> messages = new List<string>();
-			Program.Startup = true;
-			try {
-				using (TestData.CloseMessageBoxes("Yes", messages)) {
-					Application.Run(new ProviderForm());
-				}
-			} finally {
-				Program.Startup = false;
-			}
+			List<string> messages = LaunchAtStartup();
 			Assert.Equal("Cellular modem setup restored.", messages[1]);
 			Assert.Equal(new Dictionary<string, bool> { { "Acme Mobile-Web-East", true } }, GprsCspTests.Enabled());
 		}
