@@ -412,6 +412,7 @@ namespace CellularDataSetup
                 {
                     MessageBox.Show("Failed to Import XML file. Please verify the XML is valid and that attributes do not contain any of the following characters: \" < > \\ / * ? |. " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                     Close();
+                    return;
                 }
             }
             else
@@ -424,6 +425,7 @@ namespace CellularDataSetup
                 {
                     MessageBox.Show("Failed to load service provider XML file. Please verify the XML is valid and that attributes do not contain any of the following characters: \" < > \\ / * ? |. " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                     Close();
+                    return;
                 }
             }
             try
@@ -434,6 +436,7 @@ namespace CellularDataSetup
             {
                 MessageBox.Show("Failed to load current configuration XML file. Please verify the XML is valid and that attributes do not contain any of the following characters: \" < > \\ / * ? |. " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                 Close();
+                return;
             }
 
             // Startup launch. If setup was completed earlier, it offers a restore. Otherwise it

@@ -48,6 +48,11 @@ namespace CellularDataSetup.Tests {
 				Application.Run(new ProviderForm());
 			}
 			Assert.StartsWith("Failed to load service provider XML file", Assert.Single(messages));
+			// The launch after a cold boot stops there too, with no restore after it.
+			AppData.LoadAppConfig();
+			AppData.CurrentConfig.SetupComplete = true;
+			SaveConfig("Acme Mobile", "Acme Mobile-West");
+			Assert.StartsWith("Failed to load service provider XML file", Assert.Single(LaunchAtStartup()));
 		}
 
 		[Fact]
