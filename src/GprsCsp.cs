@@ -200,7 +200,10 @@ namespace CellularDataSetup {
       XmlElement connTop;
       XmlElement parm;
       bool hasActive = false;
+      // The device keeps names cut to 20 characters, so its entries are matched by those.
+      List<string> managedNames = new List<string>();
       foreach (string connname in AppData.CurrentConfig.Connections) {
+        managedNames.Add(connname.Length > 20 ? connname.Substring(0, 20) : connname);
         ConnectionSetup cs = AppData.FindConnectionSetupByName(connname);
         // Names with no matching setup are skipped and send nothing.
         if (cs == null) { continue; }
@@ -283,7 +286,7 @@ namespace CellularDataSetup {
         // one, or else the first one found.
         if (hasActive == false) {
           foreach (CMConnectionItem item in CMConnections) {
-            if (AppData.CurrentConfig.Connections.Contains(item.Name) == false) {
+            if (managedNames.Contains(item.Name) == false) {
               if (autoItem.Name == null) {
                 autoItem = item;
               }
@@ -295,7 +298,7 @@ namespace CellularDataSetup {
           }
         }
         foreach (CMConnectionItem item in CMConnections) {
-          if (AppData.CurrentConfig.Connections.Contains(item.Name) == false) {
+          if (managedNames.Contains(item.Name) == false) {
             bool doIt = false;
             // With auto-pick, or for the chosen fallback, foreign entries are enabled; otherwise
             // they are disabled. Only entries whose flag changes get written.
@@ -369,8 +372,9 @@ namespace CellularDataSetup {
       UpdateCMConnectionList();
       bool doUpdateConfigMan = false;
       AppData.CurrentConfig.Connections.Remove(connection.Name);
+      string tname = (connection.Name.Length > 20 ? connection.Name.Substring(0, 20) : connection.Name);
       foreach (CMConnectionItem item in CMConnections) {
-        if (connection.Name == item.Name) {
+        if (tname == item.Name) {
           // Leaving the loop right after Remove avoids enumerating a modified list.
           CMConnections.Remove(item);
           break;
@@ -408,7 +412,6 @@ namespace CellularDataSetup {
       }
 
       AppData.SaveAppConfig();
-      string tname = (connection.Name.Length > 20 ? connection.Name.Substring(0, 20) : connection.Name);
       XmlDocument xl = new XmlDocument();
       xl.LoadXml("<wap-provisioningdoc />");
       XmlNode root = xl.DocumentElement;

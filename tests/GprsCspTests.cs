@@ -36,6 +36,13 @@ namespace CellularDataSetup.Tests {
 			GprsCsp.RemoveConnection(web);
 			Assert.Equal("Verizon-Dial-East", AppData.CurrentConfig.DefaultConnection);
 			Assert.Equal(new Dictionary<string, bool> { { "Verizon-Dial-East", true } }, Enabled());
+
+			// A name longer than the 20 characters the device keeps stays the enabled default.
+			ConnectionSetup longName = TestData.Connection("Acme Mobile-Web-West");
+			longName.Name = "Acme Mobile-Web-West-2";
+			GprsCsp.AddConnection(longName);
+			GprsCsp.UpdateConfigManager();
+			Assert.Equal(new Dictionary<string, bool> { { "Verizon-Dial-East", false }, { "Acme Mobile-Web-West", true } }, Enabled());
 		}
 
 		[Fact]
