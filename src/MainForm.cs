@@ -626,8 +626,8 @@ namespace CellularDataSetup
 
         /// <summary>
         /// Lays the two labels above their trees when the screen is taller than wide, and beside
-        /// them when it is wider. The splitter minimums grow by the label heights in tall mode and
-        /// are reset to the saved values in wide mode.
+        /// them when it is wider. The splitter minimums are the saved values plus the label heights
+        /// in tall mode, and the saved values in wide mode.
         /// </summary>
         private void MainForm_Resize(object sender, EventArgs e)
         {
@@ -648,15 +648,15 @@ namespace CellularDataSetup
                     Size sz = g.MeasureString(this.labelAvailable.Text, this.labelAvailable.Font).ToSize();
                     this.labelAvailable.Dock = DockStyle.Top;
                     this.labelAvailable.Size = sz;
-                    // These minimums are added to, not set, so they depend on the wide-mode reset
-                    // in between to avoid growing on every resize.
-                    this.splitter1.MinExtra += sz.Height;
+                    // The minimums are set from the saved values, and the bottom panel trades the
+                    // label height added before for this one, so repeated resizes do not grow them.
+                    this.splitter1.MinExtra = minTopPanel + sz.Height;
                     sz = g.MeasureString(this.labelConfigured.Text, this.labelConfigured.Font).ToSize();
                     this.labelConfigured.Dock = DockStyle.Top;
                     this.labelConfigured.Size = sz;
-                    this.splitter1.MinSize += sz.Height;
 
-                    this.panelBottomHalf.Size = new Size(this.panelBottomHalf.Size.Width, this.panelBottomHalf.Size.Height + sz.Height);
+                    this.panelBottomHalf.Size = new Size(this.panelBottomHalf.Size.Width, this.panelBottomHalf.Size.Height + sz.Height - (splitter1.MinSize - minBottomePanel));
+                    this.splitter1.MinSize = minBottomePanel + sz.Height;
                 }
                 else
                 {

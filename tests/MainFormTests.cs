@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Drawing;
 using System.Windows.Forms;
 using CellularDataSetup;
 using Xunit;
@@ -83,6 +84,26 @@ namespace CellularDataSetup.Tests {
 			}
 			Assert.Equal(0, left);
 			Assert.Empty(GprsCspTests.Enabled());
+		}
+
+		[Fact]
+		public void ResizesTallerThanWideKeepTheSameLayout() {
+			TestData.Reset();
+			int[] first = null, again = null;
+			using (MainForm main = new MainForm()) {
+				TestData.WhenShown<MainForm>(f => {
+					Splitter splitter = TestData.Find<Splitter>(f, "splitter1");
+					Panel bottom = TestData.Find<Panel>(f, "panelBottomHalf");
+					f.Size = new Size(480, 640);
+					first = new[] { splitter.MinExtra, splitter.MinSize, bottom.Height };
+					f.Size = new Size(480, 600);
+					f.Size = new Size(480, 640);
+					again = new[] { splitter.MinExtra, splitter.MinSize, bottom.Height };
+					f.Close();
+				});
+				main.ShowDialog();
+			}
+			Assert.Equal(first, again);
 		}
 	}
 }
