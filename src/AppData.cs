@@ -83,8 +83,11 @@ namespace CellularDataSetup {
                 XmlSerializer SerializerObj = new XmlSerializer(typeof(AppConfig));
 				// Load the Configuration File
 				TextReader Reader = new StreamReader(ConfigFile);
-                CurrentConfig = (AppConfig)SerializerObj.Deserialize(Reader);
-				Reader.Close();
+				try {
+					CurrentConfig = (AppConfig)SerializerObj.Deserialize(Reader);
+				} finally {
+					Reader.Close();
+				}
 			}
 		}
 
@@ -95,8 +98,11 @@ namespace CellularDataSetup {
             XmlSerializer SerializerObj = new XmlSerializer(typeof(AppConfig));
 			// Store the Configuration 
 			TextWriter Writer = new StreamWriter(ConfigFile);
-            SerializerObj.Serialize(Writer, CurrentConfig);
-			Writer.Close();
+			try {
+				SerializerObj.Serialize(Writer, CurrentConfig);
+			} finally {
+				Writer.Close();
+			}
         }
         #endregion Load/Save AppConfig
 
@@ -194,8 +200,11 @@ namespace CellularDataSetup {
 			// This reads ServiceProviders2.xml, the file saved by SaveServiceProviders, not the
 			// import source ServiceProviders.xml.
 			TextReader Reader = new StreamReader(apppath + "\\ServiceProviders2.xml");
-            AppData.theServiceProvidersFile = (ServiceProvidersFile)SerializerObj.Deserialize(Reader);
-            Reader.Close();
+            try {
+                AppData.theServiceProvidersFile = (ServiceProvidersFile)SerializerObj.Deserialize(Reader);
+            } finally {
+                Reader.Close();
+            }
             AppData.theServiceProvidersFile.ServiceProvidersList.Sort(new ServiceProviderNameComparer());
 
         }
@@ -213,8 +222,11 @@ namespace CellularDataSetup {
             }
             XmlSerializer SerializerObj = new XmlSerializer(AppData.theServiceProvidersFile.GetType());
             TextWriter Writer = new StreamWriter(fname);
-            SerializerObj.Serialize(Writer, AppData.theServiceProvidersFile);
-            Writer.Close();
+            try {
+                SerializerObj.Serialize(Writer, AppData.theServiceProvidersFile);
+            } finally {
+                Writer.Close();
+            }
         }
 
         /// <summary>

@@ -117,10 +117,10 @@ namespace CellularDataSetup {
 			// create a list to hold the result
 			List<Carrier> carrierList = new List<Carrier>();
 
+			// open per-provider XML file
+			XmlTextReader xmlReader = new XmlTextReader(xmlFileName);
 			try {
 
-				// open per-provider XML file
-				XmlTextReader xmlReader = new XmlTextReader(xmlFileName);
 				// With no resolver, external DTDs and entities are never fetched.
 				xmlReader.XmlResolver = null;
 				// Skips whitespace nodes so Read lands only on meaningful nodes.
@@ -193,6 +193,7 @@ namespace CellularDataSetup {
 
 				xmlReader.Close();
 			} catch (Exception e) {
+				xmlReader.Close();
 				throw e;
 			}
 
