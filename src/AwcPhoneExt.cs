@@ -370,8 +370,8 @@ namespace CellularDataSetup {
 				response = null;
 			}
 
-			// Success is reported through response, which is null when the native call failed.
-			return true;
+			// A failed native call returns false, with a null response.
+			return result;
 		}
 
 
