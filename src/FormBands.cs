@@ -551,6 +551,7 @@ namespace CellularDataSetup
             // Opens the help page at the band configuration section.
             popup.Bookmark = "#ConfigBands";
             popup.ShowDialog();
+            popup.Dispose();
         }
     }
 }

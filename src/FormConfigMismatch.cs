@@ -147,6 +147,7 @@ namespace CellularDataSetup
 				
 				Brush brush = new SolidBrush( Color.Black );
 				g.DrawString( fullText, this.Font, brush, rect );
+				brush.Dispose();
 			}
 		}
 

@@ -323,6 +323,7 @@ namespace CellularDataSetup
 			FormHelp theForm = new FormHelp();
 			theForm.Bookmark = "#EditAProvider";
 			theForm.ShowDialog();
+			theForm.Dispose();
 		}
 	}
 }

@@ -265,16 +265,17 @@ namespace CellularDataSetup
         /// </summary>
         private void radioButtonGPRS_CheckedChanged(object sender, System.EventArgs e)
         {
-            // Show the remembered value for the selected connection type.
+            // Show the remembered value for the selected connection type. The label tells what
+            // the shared box shows now, so the typed value is kept once, before it is replaced.
             if (this.radioButtonGPRS.Checked)
             {
+                if (this.labelAPNPhone.Text == "Phone") this.tempPhone = this.textBoxAPN_Phone.Text;
                 this.labelAPNPhone.Text = "APN";
-                // Typed text is not saved into tempAPN or tempPhone, so switching type throws away
-                // unsaved edits in the shared box.
                 this.textBoxAPN_Phone.Text = this.tempAPN;
             }
             else
             {
+                if (this.labelAPNPhone.Text == "APN") this.tempAPN = this.textBoxAPN_Phone.Text;
                 this.labelAPNPhone.Text = "Phone";
                 this.textBoxAPN_Phone.Text = this.tempPhone;
             }
@@ -451,6 +452,7 @@ namespace CellularDataSetup
             FormHelp formHelp = new FormHelp();
             formHelp.Bookmark = "#EditConnection";
             formHelp.ShowDialog();
+            formHelp.Dispose();
         }
     }
 }

@@ -254,6 +254,7 @@ namespace CellularDataSetup
                 this.comboBoxConnections.SelectedItem = formEditConnection.theConnection;
                 this.dirtyConnection = true;
             }
+            formEditConnection.Dispose();
 
         }
 
@@ -276,6 +277,7 @@ namespace CellularDataSetup
                     // Need to reselect 'this' connection.
                     this.comboBoxConnections.SelectedItem = cs;
                 }
+                formEditConnection.Dispose();
             }
         }
 
@@ -312,6 +314,7 @@ namespace CellularDataSetup
             FormHelp formHelp = new FormHelp();
             formHelp.Bookmark = "#EditPlan";
             formHelp.ShowDialog();
+            formHelp.Dispose();
         }
 
         /// <summary>

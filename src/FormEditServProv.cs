@@ -69,6 +69,7 @@ namespace CellularDataSetup {
 			FormHelp help = new FormHelp();
             help.Bookmark = "#EditProviders";
 			help.ShowDialog();
+			help.Dispose();
 		}
 
 		/// <summary>

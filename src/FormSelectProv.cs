@@ -203,6 +203,7 @@ namespace CellularDataSetup
 			FormHelp theForm = new FormHelp();
 			theForm.Bookmark = "#SelectProvider";
 			theForm.ShowDialog();
+			theForm.Dispose();
 		}
 	}
 }

@@ -657,6 +657,7 @@ namespace CellularDataSetup
 
                     this.panelBottomHalf.Size = new Size(this.panelBottomHalf.Size.Width, this.panelBottomHalf.Size.Height + sz.Height - (splitter1.MinSize - minBottomePanel));
                     this.splitter1.MinSize = minBottomePanel + sz.Height;
+                    g.Dispose();
                 }
                 else
                 {
@@ -685,6 +686,7 @@ namespace CellularDataSetup
                     // extra is cleared from MinSize.
                     this.panelBottomHalf.Size = new Size(this.panelBottomHalf.Size.Width, this.panelBottomHalf.Size.Height - (splitter1.MinSize - minBottomePanel));
                     splitter1.MinSize = minBottomePanel;
+                    g.Dispose();
                 }
             }
             // If the top panel has dropped below its minimum, or the panels no longer fit the
@@ -975,6 +977,7 @@ namespace CellularDataSetup
             FormHelp form = new FormHelp();
             form.Bookmark = "#NetworkConnections";
             form.ShowDialog();
+            form.Dispose();
         }
 
         protected override void Dispose(bool disposing)

@@ -551,6 +551,7 @@ namespace CellularDataSetup
         {
             FormHelp theForm = new FormHelp();
             theForm.ShowDialog();
+            theForm.Dispose();
         }
 
         private void menuItemBands_Click(object sender, EventArgs e)
