@@ -139,10 +139,10 @@ namespace CellularDataSetup
 			{
 				foreach(ServiceProvider p in AppData.theServiceProvidersFile.ServiceProvidersList)
 				{
-					// With filtering on, only providers whose first plan is GSM are listed. This
-					// reads Plans[0], so every listed provider needs at least one plan.
-					if (!FilterCDMAProv ||
-						(p.Plans[0].GlobalMode == CalvenexPhoneExt.GLOBALMODE.GSM))
+					// Only providers with a plan are listed; with filtering on, only those whose
+					// first plan is GSM.
+					if (p.Plans != null && p.Plans.Count > 0 && (!FilterCDMAProv ||
+						(p.Plans[0].GlobalMode == CalvenexPhoneExt.GLOBALMODE.GSM)))
 						comboBoxProviders.Items.Add(p);
 				}
 				// Setting SelectedItem raises SelectedIndexChanged, which fills the plan list.

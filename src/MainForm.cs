@@ -252,13 +252,15 @@ namespace CellularDataSetup
                 if (ShowOnlyCurrentProvider && AppData.CurrentConfig.Provider != sp.Name)
                     continue;
                 
-                // The global mode is taken from the first plan only, so a provider with no plans
-                // would fail here.
-                if (HideCDMAProv && sp.Plans[0].GlobalMode != CalvenexPhoneExt.GLOBALMODE.GSM)
+                // The global mode is taken from the first plan only, so on an HC25 a provider with
+                // no plans is left out; otherwise it is listed with nothing under it.
+                if (HideCDMAProv && (sp.Plans == null || sp.Plans.Count == 0 || sp.Plans[0].GlobalMode != CalvenexPhoneExt.GLOBALMODE.GSM))
                     continue;
                 
                 TreeNode spNode = new TreeNode(sp.Name);
                 treeAvail.Nodes.Add(spNode);
+                if (sp.Plans == null)
+                    continue;
 
                 // Plans:
                 foreach (ServicePlan plan in sp.Plans)
@@ -268,6 +270,8 @@ namespace CellularDataSetup
 
                     TreeNode planNode = new TreeNode(plan.Name);
                     spNode.Nodes.Add(planNode);
+                    if (plan.connections == null)
+                        continue;
 
                     foreach (ConnectionSetup connection in plan.connections)
                     {

@@ -289,7 +289,9 @@ namespace CellularDataSetup
                         bool update = false;
                         // Only typical connections are added, and names already present are
                         // skipped. Each new one becomes the default, so the last new one wins:
-                        // with typical connections A and B both new, the default ends up as B.
+                        // with typical connections A and B both new, the default ends up as B. A
+                        // plan with no connections adds none.
+                        if (theSelectProv.NewPlan.connections != null)
                         foreach (ConnectionSetup connSetup in theSelectProv.NewPlan.connections)
                         {
                             if (!connSetup.Typical)

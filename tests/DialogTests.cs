@@ -19,6 +19,15 @@ namespace CellularDataSetup.Tests {
 			form = new FormSelectProv();
 			TestData.WhenShown<FormSelectProv>(f => f.Menu.MenuItems[0].PerformClick());
 			Assert.Equal(DialogResult.Cancel, form.ShowDialog());
+
+			// A provider saved before its first plan is not offered; on an HC25 only GSM providers are.
+			AppData.theServiceProvidersFile.ServiceProvidersList.Add(new ServiceProvider("Zed Mobile", ServiceProvider.ActivationType.None));
+			form = new FormSelectProv();
+			form.FilterCDMAProv = true;
+			int listed = -1;
+			TestData.WhenShown<FormSelectProv>(f => { listed = TestData.Find<ComboBox>(f, "comboBoxProviders").Items.Count; f.Close(); });
+			form.ShowDialog();
+			Assert.Equal(1, listed);
 		}
 
 		[Fact]

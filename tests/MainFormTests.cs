@@ -87,6 +87,24 @@ namespace CellularDataSetup.Tests {
 		}
 
 		[Fact]
+		public void ShowAllProvidersListsAProviderWithNoPlanAndAPlanWithNoConnection() {
+			TestData.Reset();
+			// As Edit Providers saves them: a new provider before its first plan, a new plan before its first connection.
+			AppData.theServiceProvidersFile.ServiceProvidersList.Add(new ServiceProvider("Zed Mobile", ServiceProvider.ActivationType.None));
+			AppData.FindServiceProvider("Verizon").Plans.Add(new ServicePlan("Verizon-North", "North", CalvenexPhoneExt.GLOBALMODE.CDMA));
+			int providers = -1;
+			using (MainForm main = new MainForm()) {
+				TestData.WhenShown<MainForm>(f => {
+					f.Menu.MenuItems[1].MenuItems[2].MenuItems[0].PerformClick();
+					providers = TestData.Find<TreeView>(f, "treeAvail").Nodes.Count;
+					f.Close();
+				});
+				main.ShowDialog();
+			}
+			Assert.Equal(3, providers);
+		}
+
+		[Fact]
 		public void ResizesTallerThanWideKeepTheSameLayout() {
 			TestData.Reset();
 			int[] first = null, again = null;
