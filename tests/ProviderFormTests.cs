@@ -106,6 +106,34 @@ namespace CellularDataSetup.Tests {
 		}
 
 		[Fact]
+		public void BeginSetupTakesAPlanAddedWithNoConnectionYet() {
+			TestData.Reset();
+			ServicePlan north = new ServicePlan("Verizon-North", "North", CalvenexPhoneExt.GLOBALMODE.CDMA);
+			string[] shown = null;
+			try {
+				using (TestData.WhenShown<FormSelectProv>(f => {
+					TestData.Find<ComboBox>(f, "comboBoxProviders").SelectedItem = AppData.FindServiceProvider("Verizon");
+					TestData.Find<ComboBox>(f, "comboBoxPlan").SelectedItem = north;
+					f.Close();
+				}))
+				using (TestData.WhenShown<SplashForm>(f => f.Close()))
+				using (TestData.WhenShown<MainForm>(f => f.Close()))
+				using (TestData.WhenShown<ProviderForm>(f => {
+					// As Edit Providers leaves it in this run: a new plan before its first connection.
+					AppData.FindServiceProvider("Verizon").Plans.Add(north);
+					f.Menu.MenuItems[0].PerformClick();
+					shown = Shown(f);
+					f.Close();
+				})) {
+					Application.Run(new ProviderForm());
+				}
+			} finally {
+				new CalvenexPhoneExt().SetGlobalMode(CalvenexPhoneExt.GLOBALMODE.GSM);
+			}
+			Assert.Equal(new[] { "Verizon", "Verizon-North" }, shown);
+		}
+
+		[Fact]
 		public void EditProvidersSavesANewProviderAndKeepsTheEarlierFile() {
 			TestData.Reset();
 			using (TestData.CloseMessageBoxes("Yes"))
