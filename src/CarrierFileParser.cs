@@ -120,7 +120,6 @@ namespace CellularDataSetup {
 			// open per-provider XML file
 			XmlTextReader xmlReader = new XmlTextReader(xmlFileName);
 			try {
-
 				// With no resolver, external DTDs and entities are never fetched.
 				xmlReader.XmlResolver = null;
 				// Skips whitespace nodes so Read lands only on meaningful nodes.
