@@ -203,11 +203,11 @@ namespace CellularDataSetup {
       // The device keeps names cut to 20 characters, so its entries are matched by those.
       List<string> managedNames = new List<string>();
       foreach (string connname in AppData.CurrentConfig.Connections) {
-        managedNames.Add(connname.Length > 20 ? connname.Substring(0, 20) : connname);
+        string tname = (connname.Length > 20 ? connname.Substring(0, 20) : connname);
+        managedNames.Add(tname);
         ConnectionSetup cs = AppData.FindConnectionSetupByName(connname);
         // Names with no matching setup are skipped and send nothing.
         if (cs == null) { continue; }
-        string tname = (cs.Name.Length > 20 ? cs.Name.Substring(0, 20) : cs.Name);
         connTop = xl.CreateElement("characteristic");
         connTop.SetAttribute("type", tname);
         if (cs.Type == ConnectionSetup.ConnectionType.PPP) {

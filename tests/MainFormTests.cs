@@ -89,7 +89,7 @@ namespace CellularDataSetup.Tests {
 		[Fact]
 		public void ShowAllProvidersListsAProviderWithNoPlanAndAPlanWithNoConnection() {
 			TestData.Reset();
-			// As Edit Providers saves them: a new provider before its first plan, a new plan before its first connection.
+			// As Edit Providers leaves them in this run: a new provider before its first plan, a new plan before its first connection.
 			AppData.theServiceProvidersFile.ServiceProvidersList.Add(new ServiceProvider("Zed Mobile", ServiceProvider.ActivationType.None));
 			AppData.FindServiceProvider("Verizon").Plans.Add(new ServicePlan("Verizon-North", "North", CalvenexPhoneExt.GLOBALMODE.CDMA));
 			int providers = -1;
